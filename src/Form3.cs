@@ -352,9 +352,8 @@ namespace WindowsApplication1
         {
             this.ProgressBar1.Value = 0;
             string savePath = FileSystem.CurDir() + "\\save\\" + this.TextBox2.Text + ".dat";
-            // OpenOrCreate makes an empty file when no save exists under that player name, so
-            // every ReadLine then yields null.
-            FileStream readStream = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            // Open throws when no save exists under that player name, before anything is written.
+            FileStream readStream = new FileStream(savePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
             StreamReader reader = new StreamReader(readStream);
             // Slot 0 is never used; slots 1 to 12 hold the twelve save lines in file order.
             string[] lines = new string[13];
@@ -398,7 +397,15 @@ namespace WindowsApplication1
             // would otherwise block the second open.
             reader.Close();
             readStream.Close();
-            // FileMode.Create truncates the save, so all content must already be in the array.
+            // FileMode.Create truncates the save, so all content must already be in the array,
+            // and every slot that is re-encoded must parse as a whole number before that.
+            if (this.CheckBox2.Checked)
+            {
+                for (int index = 3; index <= 12; index = checked(index + 1))
+                {
+                    Conversions.ToLong(lines[index]);
+                }
+            }
             FileStream writeStream = new FileStream(savePath, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
             StreamWriter writer = new StreamWriter(writeStream);
             for (int index = 1; index <= 12; index = checked(index + 1))
@@ -410,8 +417,8 @@ namespace WindowsApplication1
                 // always written as they stand.
                 if (this.CheckBox2.Checked && index != 1 && index != 2)
                 {
-                    // Each line must parse as a whole number, or ToLong throws; a null slot from a
-                    // short file also goes through ToLong. Slot 12 holds "13335", so it is written
+                    // Each line has parsed as a whole number above; a null slot from a short file
+                    // also goes through ToLong. Slot 12 holds "13335", so it is written
                     // as 13335 ^ 13335 = 0.
                     string encoded = Conversions.ToString(Conversions.ToLong(lines[index]) ^ 13335L);
                     writer.WriteLine(encoded);

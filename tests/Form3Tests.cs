@@ -67,6 +67,12 @@ public class Form3Tests : IDisposable
 
         string[] expected = { "13335", "1.28", "13334", "13333", "13332", "13331", "13330", "13329", "13328", "13343", "111287", "0" };
         Assert.Equal(expected, File.ReadAllLines(SavePath));
+
+        // A line that is no whole number stops the conversion before the save is truncated.
+        string[] bad = { "1.10", "1", "two", "3", "4", "5", "6", "7", "8", "9" };
+        File.WriteAllLines(SavePath, bad);
+        Assert.ThrowsAny<InvalidCastException>(() => Convert("1.28", "Player", true, false));
+        Assert.Equal(bad, File.ReadAllLines(SavePath));
     }
 
     [Fact]
@@ -79,15 +85,5 @@ public class Form3Tests : IDisposable
 
         Assert.Equal(new[] { "[Player]", "Version=1.28", "name=Player", "Version=1.28" }, File.ReadAllLines(ProfilesPath));
         Assert.False(File.Exists(Path.Combine(folder, "temp.ini")));
-    }
-
-    [Fact]
-    public void MissingSaveIsCreatedAndFilled()
-    {
-        Assert.Equal(100, Convert("1.28", "Newcomer", false, false));
-
-        string[] expected = Enumerable.Repeat("", 12).ToArray();
-        expected[1] = "1.28";
-        Assert.Equal(expected, File.ReadAllLines(Path.Combine(folder, "save", "Newcomer.dat")));
     }
 }
