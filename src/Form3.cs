@@ -47,17 +47,16 @@ namespace WindowsApplication1
         [DebuggerNonUserCode]
         private static void __ENCAddToList(object value)
         {
-            List<WeakReference> obj = Form3.__ENCList;
-            lock (obj)
+            lock (Form3.__ENCList)
             {
                 // The list is compacted only when it is full. Live entries shift to the front,
                 // dead ones are cut off, and capacity shrinks to the live count before the add.
                 if (Form3.__ENCList.Count == Form3.__ENCList.Capacity)
                 {
                     int NewIndex = 0;
-                    int num = Conversions.ToInteger(Math.Round(unchecked((double)(Form3.__ENCList.Count - 1 + 1))));
+                    int count = Form3.__ENCList.Count;
                     int i = 0;
-                    while (i < num)
+                    while (i < count)
                     {
                         if (!Form3.__ENCList[i].IsAlive)
                         {
@@ -76,7 +75,7 @@ namespace WindowsApplication1
                     Form3.__ENCList.RemoveRange(NewIndex, checked(Form3.__ENCList.Count - NewIndex));
                     Form3.__ENCList.Capacity = Form3.__ENCList.Count;
                 }
-                Form3.__ENCList.Add(new WeakReference(RuntimeHelpers.GetObjectValue(value)));
+                Form3.__ENCList.Add(new WeakReference(value));
             }
         }
         [DebuggerNonUserCode]
@@ -118,7 +117,7 @@ namespace WindowsApplication1
             this.Label1.Size = new Size(207, 13);
             this.Label1.TabIndex = 0;
             this.Label1.Text = "Triangle Wars Multiplayer Player Converter";
-            this.GroupBox1.Anchor = (AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top);
+            this.GroupBox1.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             this.GroupBox1.Controls.Add(this.CheckBox2);
             this.GroupBox1.Controls.Add(this.Button1);
             this.GroupBox1.Controls.Add(this.ProgressBar1);
