@@ -236,15 +236,15 @@ namespace WindowsApplication1
             {
                 // The Click handler follows the field: it is detached from the old button and
                 // attached to the new one on every assignment.
-                EventHandler value2 = new EventHandler(this.Button1_Click);
+                EventHandler handler = new EventHandler(this.Button1_Click);
                 if (this._Button1 != null)
                 {
-                    this._Button1.Click -= value2;
+                    this._Button1.Click -= handler;
                 }
                 this._Button1 = value;
                 if (this._Button1 != null)
                 {
-                    this._Button1.Click += value2;
+                    this._Button1.Click += handler;
                 }
             }
         }
