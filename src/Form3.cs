@@ -60,15 +60,15 @@ namespace WindowsApplication1
                     {
                         if (!Form3.__ENCList[i].IsAlive)
                         {
-                            i = checked(i + 1);
+                            i++;
                             continue;
                         }
                         if (i != NewIndex)
                         {
                             Form3.__ENCList[NewIndex] = Form3.__ENCList[i];
                         }
-                        NewIndex = checked(NewIndex + 1);
-                        i = checked(i + 1);
+                        NewIndex++;
+                        i++;
                     }
                     // Everything from NewIndex on is either dead or a duplicate left behind by the
                     // shifting.
@@ -360,7 +360,7 @@ namespace WindowsApplication1
             {
                 // An unencoded save has only ten lines, so they go into slots 2 to 11. Slots 1 and
                 // 12 are filled with the key after the loop.
-                for (int index = 2; index <= 11; index = checked(index + 1))
+                for (int index = 2; index <= 11; index++)
                 {
                     // The read phase fills 0 to 50 percent. Here index 2 gives (1/24)*100, about
                     // 4, and index 11 gives about 42.
@@ -381,7 +381,7 @@ namespace WindowsApplication1
             }
             else
             {
-                for (int index = 1; index <= 12; index = checked(index + 1))
+                for (int index = 1; index <= 12; index++)
                 {
                     // Index 12 gives (12/24)*100 = 50, which ends the read half of the bar.
                     this.ProgressBar1.Value = checked((int)Math.Round(index / 12.0 / 2.0 * 100.0));
@@ -400,14 +400,14 @@ namespace WindowsApplication1
             // and every slot that is re-encoded must parse as a whole number before that.
             if (this.CheckBox2.Checked)
             {
-                for (int index = 3; index <= 12; index = checked(index + 1))
+                for (int index = 3; index <= 12; index++)
                 {
                     Conversions.ToLong(lines[index]);
                 }
             }
             FileStream writeStream = new FileStream(savePath, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
             StreamWriter writer = new StreamWriter(writeStream);
-            for (int index = 1; index <= 12; index = checked(index + 1))
+            for (int index = 1; index <= 12; index++)
             {
                 // The write phase fills 50 to 100 percent. Index 1 gives (1/24 + 0.5)*100, about
                 // 54, and index 12 gives 100.
